@@ -1,0 +1,100 @@
+using InTheHand.Net.Sockets;
+using System;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+using Reanimator.Welrevex.Core.Abstractions;
+
+namespace Reanimator.Welrevex.Core.DataProvider.Adapters
+{
+    public class BlueToothAdapter : IAdapter
+    {
+        private BluetoothClient bluetoothClient;
+        private readonly string deviceName;
+        private Task receiveTask;
+        private bool isStopped;
+
+        public event Action<byte[]> OnDataReceived;
+        public event Action<bool> OnConnectionStateChanged;
+
+        public BlueToothAdapter(string deviceName)
+        {
+            bluetoothClient = new BluetoothClient();
+            this.deviceName = deviceName;
+        }
+
+        private void Receive()
+        {
+            while (!isStopped)
+            {
+                try
+                {
+                    if (!bluetoothClient.Connected)
+                    {
+                        var peers = bluetoothClient.DiscoverDevices();
+                        var deviceForConnect = peers.FirstOrDefault(b => b.DeviceName.Equals(deviceName));
+                        if (deviceForConnect != null && deviceForConnect.InstalledServices.Length > 0)
+                        {
+                            bluetoothClient.Connect(deviceForConnect.DeviceAddress,
+                                deviceForConnect.InstalledServices[0]);
+                        }
+                    }
+                    else
+                    {
+                        if (bluetoothClient.Client.Available >= 8)
+                        {
+                            var receive = new byte[8];
+                            var buffer = new byte[1];
+                            do
+                            {
+                                bluetoothClient.Client.Receive(buffer, 0, buffer.Length, SocketFlags.None);
+                            } while (buffer[0] != 161);
+
+                            receive[0] = 161;
+
+                            bluetoothClient.Client.Receive(receive, 1, receive.Length - 1, SocketFlags.None);
+                            OnDataReceived?.Invoke(receive);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
+
+                OnConnectionStateChanged?.Invoke(bluetoothClient.Connected);
+
+                Task.Delay(10).Wait();
+            }
+
+            bluetoothClient.Client?.Disconnect(false);
+        }
+
+        public void Dispose()
+        {
+            isStopped = true;
+            receiveTask.Dispose();                                    
+            bluetoothClient.Dispose();
+        }
+
+        public void Start()
+        {
+            receiveTask = Task.Run(Receive);
+        }
+
+        public void Stop()
+        {
+            isStopped = true;
+            bluetoothClient.Close();
+        }
+
+        public void Send(byte[] bytes)
+        {
+            if (bluetoothClient.Connected)
+            {
+                bluetoothClient.Client.Send(bytes);
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Design;
+
+namespace Reanimator.Welrevex.DataAccess.Additional
+
+{
+    internal class MsSqlDesignTimeDbContextFactory : IDesignTimeDbContextFactory<DataContext>
+    {
+        public DataContext CreateDbContext(string[] args)
+        {
+            return new DataContext(new DbContextOptionsBuilder<DataContext>()
+                .UseDefaultSqLiteOptions());
+        }
+    }
+}
