@@ -34,7 +34,7 @@ namespace Reanimator.Welrevex.Core.Services
             var dummyParams = DummysConfiguration.Default.GetClientById(id);
             
             IAdapter adapter = null;
-            if (dummyParams.ConnectionType == EConnectionType.ComPort)
+            if (dummyParams.ConnectionType == EConnectionType.Comport)
             {
                 var comPortName = DummysConfiguration.Default.GetComById(id);
                 if (comPortName.Equals(string.Empty) ||  sessions.ContainsKey(id) || providers.ContainsKey(id)) 
@@ -65,7 +65,7 @@ namespace Reanimator.Welrevex.Core.Services
             var dummyParams = DummysConfiguration.Default.GetClientById(id);
 
             IAdapter adapter = null;
-            if (dummyParams.ConnectionType == EConnectionType.ComPort)
+            if (dummyParams.ConnectionType == EConnectionType.Comport)
             {
                 var comPortName = DummysConfiguration.Default.GetComById(id);
                 if (comPortName.Equals(string.Empty) ||  sessions.ContainsKey(id) || providers.ContainsKey(id))

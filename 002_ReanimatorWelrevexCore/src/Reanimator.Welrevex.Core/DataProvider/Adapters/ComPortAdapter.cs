@@ -46,7 +46,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 
         public void Start()
         {
-            if (serialPort.IsOpen)
+            if (serialPort == null || serialPort.IsOpen)
             {
                 return;
             }
@@ -66,7 +66,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 
         public void Stop()
         {
-            if (!serialPort.IsOpen)
+            if (serialPort == null || !serialPort.IsOpen)
             {
                 return;
             }
@@ -79,7 +79,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 
         public void Send(byte[] bytes)
         {
-            if (!serialPort.IsOpen)
+            if (serialPort == null || !serialPort.IsOpen)
             {
                 return;
             }

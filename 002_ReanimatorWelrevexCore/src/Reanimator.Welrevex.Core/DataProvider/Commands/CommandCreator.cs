@@ -14,41 +14,22 @@ namespace Reanimator.Welrevex.Core.DataProvider.Commands
 
             switch (action)
             {
-                case EDummyAction.CompressionActiveIndicationOn:
-                    bytes.Add(8);
+                case EDummyAction.VolumeUp:
+                case EDummyAction.VolumeDown:
+                case EDummyAction.SetTeenager:
+                case EDummyAction.SetAdult:
+                case EDummyAction.Reset:
+                case EDummyAction.CalibrationStart:
+                case EDummyAction.CalibrationStep1:
+                case EDummyAction.CalibrationStep2:
+                case EDummyAction.CalibrationStop:
+                case EDummyAction.Expert:
+                case EDummyAction.ConfigurationRequest:
+                    bytes.Add((byte) action);
                     break;
-                case EDummyAction.CompressionActiveIndicationOff:
-                    bytes.Add(9);
-                    break;
-                case EDummyAction.CompressionThresholdAssesmentIndicationOn:
-                    bytes.Add(6);
-                    break;
-                case EDummyAction.CompressionThresholdAssesmentIndicationOff:
-                    bytes.Add(7);
-                    break;
-                case EDummyAction.ChangeId:
+                case EDummyAction.Enter:
+                    bytes.Add((byte) action);
                     bytes.Add((byte) param);
-                    break;
-                case EDummyAction.RequestGet:
-                    bytes.Add(0);
-                    break;
-                case EDummyAction.AgeCathegoryIndicationAdultOn:
-                    bytes.Add(8);
-                    break;
-                case EDummyAction.AgeCathegoryIndicationAdultOff:
-                    bytes.Add(9);
-                    break;
-                case EDummyAction.ExhalationRepeatHelpMessageOn:
-                    bytes.Add(10);
-                    break;
-                case EDummyAction.ExhalationRepeatHelpMessageOff:
-                    bytes.Add(11);
-                    break;
-                case EDummyAction.AttentionCallAndCallOn:
-                    bytes.Add(12);
-                    break;
-                case EDummyAction.GetFirmware:
-                    bytes.Add(221);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(action), action, "Action not identified");

@@ -30,7 +30,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Commands
             var compressionDepth = (double) bytes[3];
             var ventilationVolume = (int) bytes[4];
             var ventilationSpeed = (double) bytes[5];
-            var frequency = (double) bytes[6];
+            var frequency = (int) bytes[6];
 
             if (command == 13)
             {
@@ -42,7 +42,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Commands
                 Id = id,
                 DummyState = new DummyState(isActiveIndicationOn, isPressingThresholdValueOn, isAgeAttentionCallOn,
                     isIncorrectAfterVentHandsRemovedOn, isBreathTooSoonOn, isAgeCategoryChoiceOn, compressionDepth,
-                    ventilationVolume, ventilationSpeed, frequency, isReady, shouldBePaused, isAgeIndicationOn, ageCathegory),
+                    frequency, ventilationVolume, ventilationSpeed, isReady, shouldBePaused, isAgeIndicationOn, ageCathegory),
                 TaskNumber = command
             };
         }

@@ -106,7 +106,7 @@ namespace Reanimator.Welrevex.Core.DataProvider
 
         private void SendLimitsRequest()
         {
-            adapter.Send(CommandCreator.Create((byte)dummyId, EDummyAction.RequestLimites, 0));
+            adapter.Send(CommandCreator.Create((byte)dummyId, EDummyAction.ConfigurationRequest, 0));
         }
         
         public void SendCommand(byte[] message)
