@@ -46,7 +46,7 @@ namespace Reanimator.Welrevex.Core.Abstractions
         /// <param name="id">Идентификатор манекена</param>
         /// <param name="action">Действие(команда) отправки</param>
         /// <param name="param">Доп параметры</param>
-        void ExchangeData(int id, EDummyAction action, int param);
+        void ExchangeData(int id, EDummyAction action, int param = 0);
 
         /// <summary>
         /// Метод проверки ID основания из COM порта

@@ -19,70 +19,70 @@ namespace Reanimator.Welrevex.UI.Model
     public class DummyIndicatorParams : ObservableObject
     {
         [Observable]
-        public EIndicatorState Pulse { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState Pulse { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState BrokenRibs { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState BrokenRibs { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState HeartMassage { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState HeartMassage { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState HandPosition { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState HandPosition { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState Breath { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState Breath { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState Head { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState Head { get; set; } = EIndicatorState.Off;
 
         [Observable]
-        public EIndicatorState Error { get; set; } = EIndicatorState.Inactive;
+        public EIndicatorState Error { get; set; } = EIndicatorState.Off;
 
         public void Update(DummyState dummyState)
         {
             if (dummyState.Expert)
             {
-                Head = EIndicatorState.Inactive;
-                Breath = EIndicatorState.Inactive;
-                Pulse = EIndicatorState.Inactive;
-                HeartMassage = EIndicatorState.Inactive;
-                HandPosition = EIndicatorState.Inactive;
-                BrokenRibs = EIndicatorState.Inactive;
+                Head = EIndicatorState.Off;
+                Breath = EIndicatorState.Off;
+                Pulse = EIndicatorState.Off;
+                HeartMassage = EIndicatorState.Off;
+                HandPosition = EIndicatorState.Off;
+                BrokenRibs = EIndicatorState.Off;
                 return;
             }
 
             if (dummyState.Error)
             {
-                Head = dummyState.Head ? EIndicatorState.Error : EIndicatorState.Inactive;
-                Breath = dummyState.Breath ? EIndicatorState.Error : EIndicatorState.Inactive;
-                Pulse = dummyState.Pulse ? EIndicatorState.Error : EIndicatorState.Inactive;
-                HeartMassage = dummyState.HeartMassage ? EIndicatorState.Error : EIndicatorState.Inactive;
-                HandPosition = dummyState.HandPosition ? EIndicatorState.Error : EIndicatorState.Inactive;
-                BrokenRibs = dummyState.BrokenRibs ? EIndicatorState.Error : EIndicatorState.Inactive;
+                Head = dummyState.Head ? EIndicatorState.Red : EIndicatorState.Off;
+                Breath = dummyState.Breath ? EIndicatorState.Red : EIndicatorState.Off;
+                Pulse = dummyState.Pulse ? EIndicatorState.Red : EIndicatorState.Off;
+                HeartMassage = dummyState.HeartMassage ? EIndicatorState.Red : EIndicatorState.Off;
+                HandPosition = dummyState.HandPosition ? EIndicatorState.Red : EIndicatorState.Off;
+                BrokenRibs = dummyState.BrokenRibs ? EIndicatorState.Red : EIndicatorState.Off;
             }
             else
             {
-                Head = dummyState.Head ? EIndicatorState.ManualOk : EIndicatorState.AutoOk;
-                Breath = dummyState.Breath ? EIndicatorState.ManualOk : EIndicatorState.Inactive;
-                Pulse = dummyState.Pulse ? EIndicatorState.OptionalOk : EIndicatorState.Inactive;
-                HeartMassage = dummyState.HeartMassage ? (dummyState.HandPosition ? EIndicatorState.ManualOk : EIndicatorState.AutoOk) : EIndicatorState.Inactive;
-                HandPosition = dummyState.HeartMassage ? (dummyState.HandPosition ? EIndicatorState.ManualOk : EIndicatorState.AutoOk) : EIndicatorState.Inactive;
-                BrokenRibs = dummyState.BrokenRibs ? EIndicatorState.AutoOk : EIndicatorState.Inactive;
+                Head = dummyState.Head ? EIndicatorState.Yellow : EIndicatorState.YellowBlink;
+                Breath = dummyState.Breath ? EIndicatorState.Yellow : EIndicatorState.Off;
+                Pulse = dummyState.Pulse ? EIndicatorState.Yellow : EIndicatorState.Off;
+                HeartMassage = dummyState.HeartMassage ? (dummyState.HandPosition ? EIndicatorState.Yellow : EIndicatorState.YellowBlink) : EIndicatorState.Off;
+                HandPosition = dummyState.HeartMassage ? (dummyState.HandPosition ? EIndicatorState.Yellow : EIndicatorState.YellowBlink) : EIndicatorState.Off;
+                BrokenRibs = dummyState.BrokenRibs ? EIndicatorState.YellowBlink : EIndicatorState.Off;
             }
 
-            Error = dummyState.Error ? EIndicatorState.Error : EIndicatorState.Inactive;
+            Error = dummyState.Error ? EIndicatorState.Red : EIndicatorState.Off;
         }
 
         public void Reset()
         {
-            Pulse = EIndicatorState.Inactive;
-            BrokenRibs = EIndicatorState.Inactive;
-            HeartMassage = EIndicatorState.Inactive;
-            HandPosition = EIndicatorState.Inactive;
-            Breath = EIndicatorState.Inactive;
-            Head = EIndicatorState.Inactive;
-            Error = EIndicatorState.Inactive;
+            Pulse = EIndicatorState.Off;
+            BrokenRibs = EIndicatorState.Off;
+            HeartMassage = EIndicatorState.Off;
+            HandPosition = EIndicatorState.Off;
+            Breath = EIndicatorState.Off;
+            Head = EIndicatorState.Off;
+            Error = EIndicatorState.Off;
         }
     }
 }

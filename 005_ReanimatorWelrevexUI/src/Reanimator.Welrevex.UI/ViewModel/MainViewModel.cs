@@ -9,7 +9,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
     using Reanimator.Welrevex.Domain.Enums;
     using Reanimator.Welrevex.Domain.Models;
     using Reanimator.Welrevex.DataAccess;
-    using Reanimator.Welrevex.UI.Properties;
     using Reanimator.Welrevex.UI.Utils;
     using Reanimator.Welrevex.UI.Utils.Messages;
     using Reanimator.Welrevex.UI.ViewModel.Archive;
@@ -21,7 +20,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
     using Application = System.Windows.Application;
 
 
-    using static Reanimator.Welrevex.Domain.Constants.Constants;
 
     [View(typeof(View.MainView))]
     internal class MainViewModel : ObservableViewModel

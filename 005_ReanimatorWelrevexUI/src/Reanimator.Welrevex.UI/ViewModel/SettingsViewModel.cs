@@ -24,7 +24,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
     using System.Threading;
     using System.Threading.Tasks;
 
-    using static Domain.Constants.Constants;
     using Domain.Models.FromDummy;
     using System.IO.Ports;
 
@@ -229,7 +228,7 @@ namespace Reanimator.Welrevex.UI.ViewModel
 
             sessionService.ExchangeData(
               id,
-              isTeenager ? EDummyAction.TeenagerMode : EDummyAction.ChildMode);
+              isTeenager ? EDummyAction.SetTeenager : EDummyAction.SetAdult);
 
             if (!hasSession)
             {
@@ -242,7 +241,7 @@ namespace Reanimator.Welrevex.UI.ViewModel
         {
             this.ConnectionTypeCollection = new ObservableCollection<EConnectionType>
             {
-                EConnectionType.COM, EConnectionType.Bluetooth
+                EConnectionType.Comport, EConnectionType.Bluetooth
             };
 
             this.SelectedFirstDummyConnectionType = DummysConfiguration.Default.FirstClient.ConnectionType;
@@ -310,7 +309,7 @@ namespace Reanimator.Welrevex.UI.ViewModel
         {
             this.AgeCathegories = new ObservableCollection<EAgeCathegory>
             {
-                EAgeCathegory.Teenager, EAgeCathegory.Child
+                EAgeCathegory.Teenager, EAgeCathegory.Adult
             };
         }
 
@@ -439,17 +438,17 @@ namespace Reanimator.Welrevex.UI.ViewModel
 
         private void Calibration(int id)
         {
-            var action = EDummyAction.CancelCalibrate;
+            var action = EDummyAction.CalibrationStop;
             switch (CalibrationStep)
             {
                 case ECalibrateStep.Start:
-                    action = EDummyAction.Start;
+                    action = EDummyAction.CalibrationStart;
                     break;
                 case ECalibrateStep.Step1:
-                    action = EDummyAction.Step1;
+                    action = EDummyAction.CalibrationStep1;
                     break;
                 case ECalibrateStep.Step2:
-                    action = EDummyAction.Step2;
+                    action = EDummyAction.CalibrationStep2;
                     break;
             }
 
@@ -474,7 +473,7 @@ namespace Reanimator.Welrevex.UI.ViewModel
         {
             sessionService.ExchangeData(
                  id,
-                 EDummyAction.CancelCalibrate);
+                 EDummyAction.CalibrationStop);
         }
 
         private void Save()

@@ -19,7 +19,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
     using Shuriken;
 
 
-    using static Domain.Constants.Constants;
     using Domain.Models.FromDummy;
 
     using Reanimator.Welrevex.DataAccess;

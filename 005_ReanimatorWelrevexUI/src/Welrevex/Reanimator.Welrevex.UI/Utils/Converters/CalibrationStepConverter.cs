@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Reanimator.Welrevex.UI.ViewModel;
-using Reanimator.Welrevex.UI.ViewModel.SettingsViewModel;
+using static Reanimator.Welrevex.UI.ViewModel.SettingsViewModel;
 
 namespace Reanimator.Welrevex.UI.Utils.Converters
 {

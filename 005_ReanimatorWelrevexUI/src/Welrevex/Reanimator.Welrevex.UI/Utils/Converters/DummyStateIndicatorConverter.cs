@@ -21,18 +21,17 @@ namespace Reanimator.Welrevex.UI.Utils.Converters
                 case EIndicatorState state:
                     switch (state)
                     {
-                        case EIndicatorState.Deactivate:
-                        case EIndicatorState.Blink:
+                        case EIndicatorState.Off:
                             path += "NonActiveIndicator_res.png";
                             break;
 
-                        case EIndicatorState.Warning:
-                        case EIndicatorState.Error:
+                        case EIndicatorState.Red:
+                        case EIndicatorState.RedBlink:
                             path += "RedIndicator_res.png";
                             break;
 
-                        case EIndicatorState.HeartMassage:
-                        case EIndicatorState.BreathMassage:
+                        case EIndicatorState.Yellow:
+                        case EIndicatorState.YellowBlink:
                             path += "YellowIndicator_res.png";
                             break;
                         

@@ -4,7 +4,6 @@ using Reanimator.Welrevex.UI.Model;
 using Reanimator.Welrevex.UI.Utils;
 using Reanimator.Welrevex.UI.ViewModel.Dialogs;
 using Shuriken;
-using swp.Shuriken.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -144,7 +143,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             dummyStateViewModel.Init(id);
             dummyId = id;
             reanimationQualityParamsViewModel.Init(id);
-            sessionService.CreateSession(dummyStateViewModel.DummyId, UpdateDummyState, out RequestConfigurationAction);
+            sessionService.CreateSession(dummyStateViewModel.DummyId, UpdateDummyState, ref RequestConfigurationAction);
             ageCathegory = Core.Configurations.DummysConfiguration.Default.GetClientById(id).AgeCathegory;
             if (IsLearningMode)
             {
@@ -162,7 +161,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             }
 
             waitingStartSession = true;
-            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Start, TaskNumber);
+            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Enter, TaskNumber);
         }
 
         public void OnExpertMode()
@@ -172,12 +171,12 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
                 return;
             }
 
-            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Reestablish, -1);
+            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Expert, -1);
         }
 
         public void SendReset()
         {
-            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Stop, -1);
+            sessionService.ExchangeData(dummyStateViewModel.DummyId, Domain.Enums.EDummyAction.Reset, -1);
         }
 
         public void StopSession()

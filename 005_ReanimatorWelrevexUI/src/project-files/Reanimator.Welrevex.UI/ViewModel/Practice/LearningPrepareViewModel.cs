@@ -1,5 +1,4 @@
 using Shuriken;
-using swp.Shuriken.Wpf;
 using Drabevex.SWP;
 using Drabevex.SWP.Shuriken;
 

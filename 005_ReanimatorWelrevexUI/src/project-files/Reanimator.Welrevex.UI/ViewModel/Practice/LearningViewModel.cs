@@ -1,7 +1,5 @@
 using Reanimator.Welrevex.UI.Utils.Messages;
-using Reanimator.Welrevex.UI.ViewModel.Dialogs.Session;
 using Shuriken;
-using swp.Shuriken.Wpf;
 using Drabevex.SWP;
 using Drabevex.SWP.Shuriken;
 

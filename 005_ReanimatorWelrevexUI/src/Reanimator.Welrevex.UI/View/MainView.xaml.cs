@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Reanimator.Welrevex.UI.View
+{
+    public partial class MainView : UserControl
+    {
+        public MainView()
+        {
+            InitializeComponent();
+        }
+    }
+}
