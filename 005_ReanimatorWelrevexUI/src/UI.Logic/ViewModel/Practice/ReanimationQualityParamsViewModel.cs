@@ -103,7 +103,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             depth = (double)depth / 10; //в миллиметрах, переводим в сантиметры
 
             Compressions.Add(new Compression { IsCorrect = isCorrect, CompressionForce = depth, CompressionFrequency = frequency, IsHandsTrue = isHandsTrue, DateTime = System.DateTime.Now});
-            var efficiency = (double)Compressions.ToList().Count * 100 / Compressions.Count;
+            var efficiency = (double)Compressions.Count(x => x.IsCorrect) * 100 / Compressions.Count;
 
             CompressionDepthParam.Value = depth; 
             CompressionDepthParam.EfficiencyValue = efficiency;
@@ -116,8 +116,8 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             speed *= 0.02; //переводим из пакетов в секунды
 
             Ventilations.Add(new Ventilation { IsCorrect = isCorrect, VentilationValue = (int)volume, VentilationSpeed = speed, DateTime = System.DateTime.Now});
-            var ventilationVolumeEfficiency = (double)Ventilations.ToList().Count * 100 / Ventilations.Count;
-            var ventilationSpeedEfficiency = (double)Ventilations.ToList().Count * 100 / Ventilations.Count;
+            var ventilationVolumeEfficiency = (double)Ventilations.Count(x => x.IsCorrect) * 100 / Ventilations.Count;
+            var ventilationSpeedEfficiency = (double)Ventilations.Count(x => x.IsCorrect) * 100 / Ventilations.Count;
 
             if (VentilationVolumeParam.IsEnabled)
             {

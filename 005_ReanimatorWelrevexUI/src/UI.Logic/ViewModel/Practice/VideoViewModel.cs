@@ -28,23 +28,23 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             {
                 if (currentDummyState.Head != dummyState.Head && dummyState.Head)
                 {
-                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/head.avi", UriKind.Relative));
+                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/head.avi", UriKind.Absolute));
                 }
                 if (currentDummyState.Breath != dummyState.Breath && dummyState.Breath)
                 {
-                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/breath.avi", UriKind.Relative));
+                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/breath.avi", UriKind.Absolute));
                 }
                 if (currentDummyState.HeartMassage != dummyState.HeartMassage && dummyState.HeartMassage)
                 {
-                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/heartMassage.avi", UriKind.Relative));
+                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/heartMassage.avi", UriKind.Absolute));
                 }
                 if (currentDummyState.BrokenRibs != dummyState.BrokenRibs && dummyState.BrokenRibs)
                 {
-                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/brokenRibs.avi", UriKind.Relative));
+                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/brokenRibs.avi", UriKind.Absolute));
                 }
                 if (currentDummyState.Pulse != dummyState.Pulse && dummyState.Pulse)
                 {
-                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/pulse.avi", UriKind.Relative));
+                    VideoList.Enqueue(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Resources/pulse.avi", UriKind.Absolute));
                 }
 
                 currentDummyState = dummyState;
