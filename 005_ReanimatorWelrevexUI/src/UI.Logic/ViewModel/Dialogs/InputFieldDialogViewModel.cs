@@ -10,7 +10,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Dialogs
     {
         private readonly IMessenger messenger;
         [Observable]
-        public string Value { get; set; }
+        public string Value { get; set; } = string.Empty;
 
         public InputFieldDialogViewModel(IMessenger messenger) : base(messenger)
         {

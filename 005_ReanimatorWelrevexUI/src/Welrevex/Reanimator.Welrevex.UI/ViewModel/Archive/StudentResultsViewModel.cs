@@ -118,7 +118,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Archive
 
             if (!message.IsCanceled)
             {
-                Process.Start(reportPath);
+                Process.Start(new ProcessStartInfo(reportPath) { UseShellExecute = true });
             }
         }
 
