@@ -75,6 +75,7 @@ namespace Reanimator.Welrevex.Tests
             Assert.Empty(afterDelete.GetStudents());
             Assert.Empty(afterDelete.GetSessions());
             Assert.Empty(afterDelete.GetActions());
+            Directory.Delete(folder, true);
         }
 
         [Fact]

@@ -99,10 +99,10 @@ namespace Reanimator.Welrevex.Tests
 
             service.CheckIdFromBlueTooth("Основание", received.Add);
             using var dummy = Accept(listener);
-            dummy.GetStream().Write(new byte[] { 0xA1, 0x00, 0x00, 0, 0, 0, 0, 0 });
+            dummy.GetStream().Write(new byte[] { 0xA2, 0x00, 0x00, 0, 0, 0, 0, 0 });
 
             Assert.True(received.TryTake(out var dummyParams, Wait));
-            Assert.Equal(1, dummyParams.Id);
+            Assert.Equal(2, dummyParams.Id);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 
 using Reanimator.Welrevex.Core.Abstractions;
+using Reanimator.Welrevex.Core.Extensions;
 
 namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 {
@@ -49,9 +50,9 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
                             do
                             {
                                 bluetoothClient.Client.Receive(buffer, 0, buffer.Length, SocketFlags.None);
-                            } while (buffer[0] != 161);
+                            } while (buffer[0].GetHighByte() != 10);
 
-                            receive[0] = 161;
+                            receive[0] = buffer[0];
 
                             bluetoothClient.Client.Receive(receive, 1, receive.Length - 1, SocketFlags.None);
                             OnDataReceived?.Invoke(receive);
