@@ -21,8 +21,6 @@ namespace InTheHand.Net
         internal string Host { get; }
 
         internal int Port { get; }
-
-        public override string ToString() => $"{Host}:{Port}";
     }
 }
 
