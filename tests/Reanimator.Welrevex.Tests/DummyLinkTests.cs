@@ -52,7 +52,7 @@ namespace Reanimator.Welrevex.Tests
         {
             using var listener = ListenAsDummy("Манекен-1");
             var client = DummysConfiguration.Default.FirstClient;
-            client.Id = 1;
+            client.Id = 3;
             client.ConnectionType = EConnectionType.Bluetooth;
             client.BluetoothDevice = new BluetoothDevice { Name = "Манекен-1" };
             client.AgeCathegory = EAgeCathegory.Adult;
@@ -61,32 +61,32 @@ namespace Reanimator.Welrevex.Tests
             var connected = new BlockingCollection<(int, bool)>();
             var service = new SessionService(new LoggerConfiguration().CreateLogger());
             service.ConnectionStateChanged += (id, state) => connected.Add((id, state));
-            service.CreateSession(1, received.Add);
+            service.CreateSession(3, received.Add);
 
             using var dummy = Accept(listener);
             var stream = dummy.GetStream();
             stream.ReadTimeout = (int)Wait.TotalMilliseconds;
 
             // конфигурация: 0xB0 | id, взрослый, пороги глубины (см * 10) и объема (мл / 10), контрольная сумма
-            Assert.Equal(new byte[] { 0xB1, 0xAA, 45, 55, 40, 70, 45 }, Read(stream, 7));
+            Assert.Equal(new byte[] { 0xB3, 0xAA, 45, 55, 40, 70, 47 }, Read(stream, 7));
             Assert.Equal(new byte[] { 177, 11, 188 }, Read(stream, 3));
             Assert.True(connected.TryTake(out var state, Wait));
-            Assert.Equal((1, true), state);
+            Assert.Equal((3, true), state);
 
-            stream.Write(new byte[] { 0xA1, 0x02, 0x00, 50, 60, 12, 110, 0 });
+            stream.Write(new byte[] { 0xA3, 0x02, 0x00, 50, 60, 12, 110, 0 });
             Assert.True(received.TryTake(out var dummyParams, Wait));
-            Assert.Equal(1, dummyParams.Id);
+            Assert.Equal(3, dummyParams.Id);
             Assert.Equal(2, dummyParams.TaskNumber);
             Assert.Equal(50, dummyParams.DummyState.CompressionDepth);
             Assert.Equal(110, dummyParams.DummyState.CompressionFrequency);
             Assert.Equal(60, dummyParams.DummyState.VentilationVolume);
             Assert.Equal(12, dummyParams.DummyState.VentilationSpeed);
 
-            service.ExchangeData(1, EDummyAction.Enter, 3);
+            service.ExchangeData(3, EDummyAction.Enter, 3);
             Assert.Equal(new byte[] { 177, 4, 3, 184 }, Read(stream, 4));
 
-            service.StopSession(1);
-            Assert.False(service.HasSession(1));
+            service.StopSession(3);
+            Assert.False(service.HasSession(3));
             Assert.Equal(0, stream.Read(new byte[1], 0, 1));
         }
 

@@ -107,10 +107,7 @@ namespace Reanimator.Welrevex.Core.Services
         {
             foreach (var provider in providers)
             {
-                if (provider.Key == 1 && DummysConfiguration.Default.FirstClient.Id == dummyId)
-                    ConnectionStateChanged?.Invoke(dummyId, provider.Value.IsPortAvailable);
-                
-                if (provider.Key == 2 && DummysConfiguration.Default.SecondClient.Id == dummyId)
+                if (provider.Key == dummyId)
                     ConnectionStateChanged?.Invoke(dummyId, provider.Value.IsPortAvailable);
             }
         }
