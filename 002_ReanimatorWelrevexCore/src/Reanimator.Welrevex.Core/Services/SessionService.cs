@@ -105,11 +105,8 @@ namespace Reanimator.Welrevex.Core.Services
 
         private void OnConnectionStateChanged(int dummyId)
         {
-            foreach (var provider in providers)
-            {
-                if (provider.Key == dummyId)
-                    ConnectionStateChanged?.Invoke(dummyId, provider.Value.IsPortAvailable);
-            }
+            if (providers.ContainsKey(dummyId))
+                ConnectionStateChanged?.Invoke(dummyId, providers[dummyId].IsPortAvailable);
         }
         
         public event Action<int, bool> ConnectionStateChanged;
