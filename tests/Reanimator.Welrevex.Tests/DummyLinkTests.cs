@@ -2,8 +2,10 @@ using System;
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using InTheHand.Net.Sockets;
 using Reanimator.Welrevex.Core.Configurations;
+using Reanimator.Welrevex.Core.DataProvider.Adapters;
 using Reanimator.Welrevex.Core.Services;
 using Reanimator.Welrevex.Domain.Enums;
 using Reanimator.Welrevex.Domain.Models;
@@ -73,7 +75,12 @@ namespace Reanimator.Welrevex.Tests
             Assert.True(connected.TryTake(out var state, Wait));
             Assert.Equal((3, true), state);
 
-            stream.Write(new byte[] { 0xA3, 0x02, 0x00, 50, 60, 12, 110, 0 });
+            // посторонние байты перед кадром, конец кадра приходит позже
+            // (цикл приема ждет Task.Delay на пуле потоков: без запаса потоков круг длится около секунды)
+            ThreadPool.SetMinThreads(8, 8);
+            stream.Write(new byte[] { 0x00, 0x00, 0xA3, 0x02, 0x00, 50, 60, 12 });
+            Thread.Sleep(300);
+            stream.Write(new byte[] { 110, 0 });
             Assert.True(received.TryTake(out var dummyParams, Wait));
             Assert.Equal(3, dummyParams.Id);
             Assert.Equal(2, dummyParams.TaskNumber);
@@ -88,6 +95,21 @@ namespace Reanimator.Welrevex.Tests
             service.StopSession(3);
             Assert.False(service.HasSession(3));
             Assert.Equal(0, stream.Read(new byte[1], 0, 1));
+        }
+
+        [Fact]
+        public void BluetoothAdapterDisposesBeforeStartAndWhileReceiving()
+        {
+            new BlueToothAdapter("Манекен-2").Dispose();
+
+            using var listener = ListenAsDummy("Манекен-2");
+            var adapter = new BlueToothAdapter("Манекен-2");
+            adapter.Start();
+            using var dummy = Accept(listener);
+
+            adapter.Dispose();
+            dummy.GetStream().ReadTimeout = (int)Wait.TotalMilliseconds;
+            Assert.Equal(0, dummy.GetStream().Read(new byte[1], 0, 1));
         }
 
         [Fact]

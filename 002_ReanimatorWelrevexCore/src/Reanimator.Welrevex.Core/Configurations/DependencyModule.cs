@@ -13,7 +13,7 @@ namespace Reanimator.Welrevex.Core.Configurations
         {
             var logger = new LoggerConfiguration().WriteTo.File(
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs",
-                    $"Log_{DateTime.Now:dd/MM/yyyy-HH_mm_ss}.txt")).CreateLogger();
+                    $"Log_{DateTime.Now:dd.MM.yyyy-HH_mm_ss}.txt")).CreateLogger();
 
             var sessionService = new SessionService(logger);
 

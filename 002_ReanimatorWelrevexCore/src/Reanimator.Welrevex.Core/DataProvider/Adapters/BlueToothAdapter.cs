@@ -54,8 +54,16 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 
                             receive[0] = buffer[0];
 
-                            bluetoothClient.Client.Receive(receive, 1, receive.Length - 1, SocketFlags.None);
-                            OnDataReceived?.Invoke(receive);
+                            var count = 1;
+                            int read;
+                            do
+                            {
+                                read = bluetoothClient.Client.Receive(receive, count, receive.Length - count, SocketFlags.None);
+                                count += read;
+                            } while (read > 0 && count < receive.Length);
+
+                            if (count == receive.Length)
+                                OnDataReceived?.Invoke(receive);
                         }
                     }
                 }
@@ -75,7 +83,8 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
         public void Dispose()
         {
             isStopped = true;
-            receiveTask.Dispose();                                    
+            receiveTask?.Wait();
+            receiveTask?.Dispose();
             bluetoothClient.Dispose();
         }
 

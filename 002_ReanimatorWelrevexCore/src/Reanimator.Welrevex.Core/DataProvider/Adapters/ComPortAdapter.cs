@@ -68,6 +68,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
         {
             if (serialPort == null || !serialPort.IsOpen)
             {
+                tokenSource?.Cancel();
                 return;
             }
 
