@@ -49,6 +49,7 @@ namespace Reanimator.Welrevex.UI.Model
                 HeartMassage = EIndicatorState.Off;
                 HandPosition = EIndicatorState.Off;
                 BrokenRibs = EIndicatorState.Off;
+                Error = EIndicatorState.Off;
                 return;
             }
 

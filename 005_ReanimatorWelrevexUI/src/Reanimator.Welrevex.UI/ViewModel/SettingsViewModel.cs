@@ -258,7 +258,7 @@ namespace Reanimator.Welrevex.UI.ViewModel
 
                 try
                 {
-                    var client = new BluetoothClient();
+                    using var client = new BluetoothClient();
 
                     var devices = client.DiscoverDevices();
 
@@ -294,8 +294,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
 
                         IsLoading = false;
                     });
-
-                    client.Dispose();
                 }
                 catch
                 {

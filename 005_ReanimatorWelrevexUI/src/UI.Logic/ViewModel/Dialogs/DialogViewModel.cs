@@ -45,5 +45,11 @@ namespace Reanimator.Welrevex.UI.ViewModel.Dialogs
         {
             Title = setTitleMessage.Title;
         }
+
+        public override void OnDestroy()
+        {
+            messenger.Unsubscribe<SetTitleMessage>(OnSetTitle);
+            base.OnDestroy();
+        }
     }
 }

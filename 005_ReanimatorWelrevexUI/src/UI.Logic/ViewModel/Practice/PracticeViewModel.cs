@@ -115,6 +115,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
         public override void OnDestroy()
         {
             messenger.Unsubscribe<DummyConfigurationChangedMessage>(UpdateDummyStateByConfiguration);
+            DummysConfiguration.Default.ConfigurationChangedAction -= UpdateDummiesViews;
 
             if (FragmentService.Fragments.ContainsKey("FirstDummy") && FragmentService.Fragments["FirstDummy"] != null)
             {

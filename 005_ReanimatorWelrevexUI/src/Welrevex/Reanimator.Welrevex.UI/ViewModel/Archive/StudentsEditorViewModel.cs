@@ -109,6 +109,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Archive
 
             if (SelectedGroup.Students == null)
             {
+                Students?.Clear();
                 SelectedStudent = null;
 
                 return;

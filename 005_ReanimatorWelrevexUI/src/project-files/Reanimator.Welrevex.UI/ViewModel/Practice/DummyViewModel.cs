@@ -93,10 +93,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
 
             sessionService.ConnectionStateChanged += OnConnectionStateChanged;
 
-            messenger.Subscribe<DialogResultMessage>(message =>
-            {
-                CloseDialog();
-            });
+            messenger.Subscribe<DialogResultMessage>(CloseDialog);
         }
 
         private void OnConnectionStateChanged(int dummyId, bool connectionState)
@@ -246,7 +243,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             TaskNumber = 0;
         }
 
-        private void CloseDialog()
+        private void CloseDialog(DialogResultMessage message)
         {
             FragmentService.RemoveFragment("Dialog");
         }
@@ -374,13 +371,12 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
         public override void OnDestroy()
         {
             SendReset();
-            messenger.Unsubscribe<DialogResultMessage>(message =>
-            {
-                CloseDialog();
-            });
+            messenger.Unsubscribe<DialogResultMessage>(CloseDialog);
+            sessionService.ConnectionStateChanged -= OnConnectionStateChanged;
             FragmentService.RemoveFragment("DummyState");
             FragmentService.RemoveFragment("Logger");
             FragmentService.RemoveFragment("Video");
+            FragmentService.RemoveFragment("ReanimationQualityParams");
             if (FragmentService.Fragments.ContainsKey("Dialog") && FragmentService.Fragments["Dialog"] != null)
             {
                 FragmentService.RemoveFragment("Dialog");

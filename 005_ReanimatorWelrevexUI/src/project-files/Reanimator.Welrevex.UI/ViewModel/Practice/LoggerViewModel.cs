@@ -77,7 +77,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             {
                 AddLog(new LogModel(MessagesStorage.GetErrorByDummyParam(EDummyParam.Ribs, dummyState.Error), true, DateTime.Now));
             }
-            if (dummyState.Error != currentDummyState.Error)
+            if (dummyState.Error && dummyState.Error != currentDummyState.Error)
             {
                 AddLog(new LogModel("Ошибка реанимации.", true, DateTime.Now));
             }
