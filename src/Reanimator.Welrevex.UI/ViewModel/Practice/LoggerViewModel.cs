@@ -79,7 +79,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             }
             if (dummyState.Error && dummyState.Error != currentDummyState.Error)
             {
-                AddLog(new LogModel("Ошибка реанимации.", true, DateTime.Now));
+                AddLog(new LogModel(MessagesStorage.ScenarioError, true, DateTime.Now));
             }
             if(!dummyState.Pulse && !dummyState.Breath && !dummyState.Error && !dummyState.VentilationError)
             {
@@ -126,7 +126,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
         {
             if (IsExpertMode != isExpert)
             {
-                LogList.Push(new LogModel(isExpert ? "Включен режим эксперта." : "Выключен режим эксперта.", false, DateTime.Now));
+                LogList.Push(new LogModel(isExpert ? MessagesStorage.ExpertOn : MessagesStorage.ExpertOff, false, DateTime.Now));
             }
             IsExpertMode = isExpert;
             NotifyPropertyChange(nameof(LogList));
