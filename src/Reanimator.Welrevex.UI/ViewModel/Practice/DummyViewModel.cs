@@ -312,8 +312,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             }
             else if (dummyParams.DummyState.CompressionDepth > 0)
             {
-                var isCorrect = false;
-                reanimationQualityParamsViewModel.UpdateCompression(isCorrect, dummyParams.DummyState.CompressionDepth, dummyParams.DummyState.CompressionFrequency, dummyParams.DummyState.HandPosition);
+                reanimationQualityParamsViewModel.UpdateCompression(false, dummyParams.DummyState.CompressionDepth, dummyParams.DummyState.CompressionFrequency, dummyParams.DummyState.HandPosition);
             }
 
             if (dummyParams.DummyState.Breath && dummyParams.DummyState.VentilationSpeed > 0 && dummyParams.DummyState.VentilationVolume > 0)
@@ -324,8 +323,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
             }
             else if (dummyParams.DummyState.VentilationVolume > 0)
             {
-                var isCorrect = false;
-                reanimationQualityParamsViewModel.UpdateVentilation(isCorrect, dummyParams.DummyState.VentilationVolume, dummyParams.DummyState.VentilationSpeed);
+                reanimationQualityParamsViewModel.UpdateVentilation(false, dummyParams.DummyState.VentilationVolume, dummyParams.DummyState.VentilationSpeed);
             }
             currentDummyState = dummyParams.DummyState;
         }

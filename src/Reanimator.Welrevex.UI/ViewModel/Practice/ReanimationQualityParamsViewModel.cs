@@ -100,7 +100,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
 
         public void UpdateCompression(bool isCorrect, double depth, int frequency, bool isHandsTrue)
         {
-            depth = (double)depth / 10; //в миллиметрах, переводим в сантиметры
+            depth /= 10; //в миллиметрах, переводим в сантиметры
 
             Compressions.Add(new Compression { IsCorrect = isCorrect, CompressionForce = depth, CompressionFrequency = frequency, IsHandsTrue = isHandsTrue, DateTime = System.DateTime.Now});
             var efficiency = (double)Compressions.Count(x => x.IsCorrect) * 100 / Compressions.Count;

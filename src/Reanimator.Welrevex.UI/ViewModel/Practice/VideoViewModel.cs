@@ -24,7 +24,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
 
         public void Update(DummyState dummyState)
         {
-            System.Windows.Application.Current.Dispatcher?.Invoke((Action)(() =>
+            System.Windows.Application.Current.Dispatcher?.Invoke(() =>
             {
                 if (currentDummyState.Head != dummyState.Head && dummyState.Head)
                 {
@@ -48,7 +48,7 @@ namespace Reanimator.Welrevex.UI.ViewModel.Practice
                 }
 
                 currentDummyState = dummyState;
-            }));
+            });
         }
 
         public void Reset()
