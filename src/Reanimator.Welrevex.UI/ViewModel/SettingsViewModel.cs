@@ -28,7 +28,6 @@ namespace Reanimator.Welrevex.UI.ViewModel
     using System.IO.Ports;
 
 
-    using Reanimator.Welrevex.Domain.Models.FromDummy;
     using System.Windows.Threading;
 
     [View(typeof(View.SettingsView))]
@@ -181,8 +180,8 @@ namespace Reanimator.Welrevex.UI.ViewModel
             this.FirstDummyVolumeManageCommand = new Shuriken.Command<bool>(isIncreased => ManageVolume(SelectedFirstDummyId, isIncreased));
             this.SecondDummyVolumeManageCommand = new Shuriken.Command<bool>(isIncreased => ManageVolume(SelectedSecondDummyId, isIncreased));
 
-            this.FirstDummyAgeManageCommand = new Shuriken.Command<bool>(isIncreased => ManageAge(SelectedFirstDummyId, isIncreased));
-            this.SecondDummyAgeManageCommand = new Shuriken.Command<bool>(isIncreased => ManageAge(SelectedSecondDummyId, isIncreased));
+            this.FirstDummyAgeManageCommand = new Shuriken.Command<bool>(isTeenager => ManageAge(SelectedFirstDummyId, isTeenager));
+            this.SecondDummyAgeManageCommand = new Shuriken.Command<bool>(isTeenager => ManageAge(SelectedSecondDummyId, isTeenager));
 
             InitIdParams();
             InitConnectionType();
@@ -273,21 +272,21 @@ namespace Reanimator.Welrevex.UI.ViewModel
                                   });
                         }
 
-                        var firstClinet = DummysConfiguration.Default.FirstClient;
-                        var secondClinet = DummysConfiguration.Default.SecondClient;
-                        if (BluetoothDeviceCollection.Count > 0 && firstClinet != null && secondClinet != null)
+                        var firstClient = DummysConfiguration.Default.FirstClient;
+                        var secondClient = DummysConfiguration.Default.SecondClient;
+                        if (BluetoothDeviceCollection.Count > 0 && firstClient != null && secondClient != null)
                         {
-                            if (firstClinet.BluetoothDevice != null)
+                            if (firstClient.BluetoothDevice != null)
                             {
                                 SelectedFirstDummyBluetoothDevice =
-                                     BluetoothDeviceCollection.FirstOrDefault(e => e.Name.Equals(firstClinet.BluetoothDevice.Name)) ??
+                                     BluetoothDeviceCollection.FirstOrDefault(e => e.Name.Equals(firstClient.BluetoothDevice.Name)) ??
                                      BluetoothDeviceCollection[0];
                             }
 
-                            if (secondClinet.BluetoothDevice != null)
+                            if (secondClient.BluetoothDevice != null)
                             {
                                 SelectedSecondDummyBluetoothDevice =
-                                    BluetoothDeviceCollection.FirstOrDefault(e => e.Name.Equals(secondClinet.BluetoothDevice.Name)) ??
+                                    BluetoothDeviceCollection.FirstOrDefault(e => e.Name.Equals(secondClient.BluetoothDevice.Name)) ??
                                     BluetoothDeviceCollection.FirstOrDefault(x => !x.Equals(SelectedFirstDummyBluetoothDevice));
                             }
                         }
