@@ -125,7 +125,7 @@ namespace Reanimator.Welrevex.Core.DataProvider
         
         private void AdapterOnOnDataReceived(byte[] message)
         {
-            if (message[0].GetHighByte() != 10)
+            if (message[0].GetHighNibble() != 10)
             {
                 logger.Information($"Checksum or started byte is incorrect: {BitConverter.ToString(message)}");
                 return;

@@ -7,7 +7,7 @@ namespace Reanimator.Welrevex.Core.Extensions
         /// <summary>
         /// Младшие четыре бита (ID манекена, номер задачи)
         /// </summary>
-        public static byte GetLowByte(this byte value)
+        public static byte GetLowNibble(this byte value)
         {
             return (byte)(value & 0x0F);
         }
@@ -15,7 +15,7 @@ namespace Reanimator.Welrevex.Core.Extensions
         /// <summary>
         /// Старшие четыре бита (0xA - сообщение от манекена)
         /// </summary>
-        public static byte GetHighByte(this byte value)
+        public static byte GetHighNibble(this byte value)
         {
             return (byte)(value >> 4);
         }

@@ -50,7 +50,7 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
                             do
                             {
                                 bluetoothClient.Client.Receive(buffer, 0, buffer.Length, SocketFlags.None);
-                            } while (buffer[0].GetHighByte() != 10);
+                            } while (buffer[0].GetHighNibble() != 10);
 
                             receive[0] = buffer[0];
 

@@ -8,8 +8,8 @@ namespace Reanimator.Welrevex.Core.DataProvider.Commands
     {
         public static DummyParams Parse(byte[] bytes)
         {
-            var id = bytes[0].GetLowByte();
-            var command = bytes[1].GetLowByte();
+            var id = bytes[0].GetLowNibble();
+            var command = bytes[1].GetLowNibble();
 
             var shouldBePaused = bytes[1].GetBitValue(4);
 
