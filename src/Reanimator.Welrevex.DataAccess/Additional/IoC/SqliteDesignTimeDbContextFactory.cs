@@ -4,7 +4,7 @@ using Microsoft.EntityFrameworkCore.Design;
 namespace Reanimator.Welrevex.DataAccess.Additional
 
 {
-    internal class MsSqlDesignTimeDbContextFactory : IDesignTimeDbContextFactory<DataContext>
+    internal class SqliteDesignTimeDbContextFactory : IDesignTimeDbContextFactory<DataContext>
     {
         public DataContext CreateDbContext(string[] args)
         {
