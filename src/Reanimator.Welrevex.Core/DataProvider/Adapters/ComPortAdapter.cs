@@ -66,13 +66,13 @@ namespace Reanimator.Welrevex.Core.DataProvider.Adapters
 
         public void Stop()
         {
+            tokenSource?.Cancel();
+
             if (serialPort == null || !serialPort.IsOpen)
             {
-                tokenSource?.Cancel();
                 return;
             }
 
-            tokenSource.Cancel();
             serialPort.Close();
 
             OnConnectionStateChanged?.Invoke(false);
